@@ -7,7 +7,7 @@ public class CameraMouseLook : MonoBehaviour
 	public float MouseSensetivityX = 1.0f;
 	public float MouseSensetivityY = 1.0f;
 	/*camera limit in degrees*/
-	public Vector2 CameraLimit = new Vector2(80.0f, 275.0f);
+	public Vector2 CameraLimit = new Vector2(-80.0f, 80.0f);
 
 	public Transform PlayerCamera;
 	Rigidbody rigidbody;

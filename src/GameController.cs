@@ -22,6 +22,8 @@ public class GameController : MonoBehaviour {
 
     void Awake() {
         I = this;
+        // Kept so HideResults can put the screen back under its first parent.
+        cachedParent = VrResultScreen.transform.parent;
 
         // The store is keyed to this device's identifier.
         ZPlayerPrefs.Initialize("YOUR_PREFS_PASSWORD", SystemInfo.deviceUniqueIdentifier);
@@ -126,8 +128,6 @@ public class GameController : MonoBehaviour {
         // the change settle before the screen is shown.
         VrResultScreen.transform.localPosition = new Vector3(0, 0, 0.3f);
         VrResultScreen.transform.localRotation = Quaternion.identity;
-        // Kept so HideResults can put the screen back under its first parent.
-        cachedParent = VrResultScreen.transform.parent;
         yield return null;
         VrResultScreen.transform.parent = VrResultScreen.transform.parent.parent.parent;
         yield return null;

@@ -85,6 +85,7 @@ public class Level : MonoBehaviour {
     public void reset() {
         time = Time.time;
         index = 0;
+        BirdFlock.Spawned = 0;
         birdsKilled = 0;
         ProgressMeter.localScale = new Vector3(0, 1, 1);
         SkyCamera.backgroundColor = SkyColor;

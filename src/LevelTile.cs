@@ -8,8 +8,7 @@ public class LevelTile : MonoBehaviour {
     
 	// Use this for initialization
 	void Start () {
-	    // Any LevelNum above 0 shows Play in Start; the saved unlock flag is not consulted here.
-	    if(LevelNum > 0) {
+	    if(IsUnlocked()) {
             UnlockButton.SetActive(false);
             PlayButton.SetActive(true);
         }
@@ -41,7 +40,10 @@ public class LevelTile : MonoBehaviour {
         PlayButton.SetActive(true);
     }
 
+    /// <summary>
+    /// Level 0 is always open; the others once unlock() has saved their flag.
+    /// </summary>
     public bool IsUnlocked() {
-        return true;
+        return LevelNum == 0 || ZPlayerPrefs.GetInt("Level" + LevelNum + "Unlocked", 0) == 1;
     }
 }

@@ -21,7 +21,7 @@ public class Options : MonoBehaviour {
         Music.SetActive(false);
         MusicOff.SetActive(true);
         PlayerPrefs.SetInt("Music", 0);
-        // Only music has a live mute here; the FX setting is only saved.
+        // Only music has a live mute here; the FX setting is read when an effect plays.
         MusicController.I.Mute(true);
     }
 

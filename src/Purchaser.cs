@@ -156,8 +156,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
 	}
 
 	/// <summary>
-	/// Sets skip after starting the purchase; the flag is read later in processPurchase and is
-	/// never reset in this class.
+	/// Sets skip after starting the purchase; the flag is read later in processPurchase, which
+	/// clears it, as a failed purchase does.
 	/// </summary>
 	public void SkipLevel(int levelNum)
 	{
@@ -366,6 +366,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 				}
 				else
 				{
+					skip = false;
 					LevelTile.PendingLevel.unlock();
 					GameController.I.PlayNextLevel();
 				}
@@ -393,6 +394,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 	{
 		// A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
 		// this reason with the user to guide their troubleshooting actions.
+		skip = false;
 		Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}",
 			product.definition.storeSpecificId, failureReason));
 	}

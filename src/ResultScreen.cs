@@ -69,10 +69,10 @@ public class ResultScreen : MonoBehaviour {
     }
 
     void OnSkipClick(Button source) {
-        // Skipping to a locked next level goes through unlocking; if the next level is already
-        // unlocked, it simply starts.
+        // Skipping to a locked next level goes through the paid skip, which unlocks and starts it;
+        // if the next level is already unlocked, it simply starts.
         if (!GameController.I.NextLevelUnlocked()) {
-            GameController.I.UnlockNextLevel(true, false);
+            GameController.I.UnlockNextLevel(true, true);
         } else {
             GameController.I.PlayNextLevel();
         }

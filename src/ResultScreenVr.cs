@@ -70,7 +70,7 @@ public class ResultScreenVr : MonoBehaviour {
 
     void OnSkipClick(VrButton source) {
         if (!GameController.I.NextLevelUnlocked()) {
-            GameController.I.UnlockNextLevel(true, false);
+            GameController.I.UnlockNextLevel(true, true);
         } else {
             GameController.I.PlayNextLevel();
         }
