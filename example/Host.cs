@@ -121,6 +121,8 @@ public partial class Host
 			lines.Add($"meter {meter.localScale.x:0.00}");
 			lines.Add($"charge {(vrFill.gameObject.activeInHierarchy ? vrFill : fill).material.GetFloat("_Progress"):0.00}");
 			lines.Add("sky " + sky.backgroundColor);
+			Vector3 facing = head.eulerAngles;
+			lines.Add($"head pitch {(facing.x > 180 ? facing.x - 360 : facing.x):0} yaw {facing.y:0}");
 		}
 		lines.Add("music " + music.clip?.name + (music.isPlaying ? " playing" : " stopped"));
 		lines.Add("vr " + (GvrViewer.Instance.VRModeEnabled ? "on" : "off"));

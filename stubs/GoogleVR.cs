@@ -11,7 +11,7 @@ public class GvrViewer : MonoBehaviour
 	public bool VRModeEnabled;
 	public BackButtonModes BackButtonMode;
 
-	/// <summary>Escape sets it while the mode is not Off; it stays set until ResetBackButton.</summary>
+	/// <summary>Escape sets it while the mode is not Off; it stays set until ResetBackButton or the mode is Off.</summary>
 	public bool BackButtonPressed { get; private set; }
 
 	void Awake()
