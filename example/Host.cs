@@ -42,7 +42,7 @@ public partial class Host
 	{
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		string name = words.ElementAtOrDefault(1);
-		GameObject named = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == name);
+		GameObject named = active().FirstOrDefault(o => o.name == name);
 		float x = 0, y = 0;
 		switch (words.FirstOrDefault())
 		{
@@ -91,7 +91,7 @@ public partial class Host
 		shown.Select(key).Where(k => !keys.Contains(k)).ToList().ForEach(k => Console.WriteLine("- " + k));
 		// The countdown animation takes its trigger.
 		countdown.ResetTrigger("Restart");
-		shown = Show();
+		shown = now.Where(l => l != "countdown").ToList();
 	}
 
 	static string key(string line) => line.Split(':', ' ')[0];
@@ -113,8 +113,8 @@ public partial class Host
 	/// <summary>What the player would see.</summary>
 	public List<string> Show()
 	{
-		List<GameObject> active = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToList();
-		var lines = screens.Where(s => s.activeInHierarchy).Select(s => (s.name + ": " + string.Join(" ", active.Where(o => screenOf(o) == s && shows(o)).Select(o => o.name))).TrimEnd()).ToList();
+		List<GameObject> shownObjects = active().ToList();
+		var lines = screens.Where(s => s.activeInHierarchy).Select(s => (s.name + ": " + string.Join(" ", shownObjects.Where(o => screenOf(o) == s && shows(o)).Select(o => o.name))).TrimEnd()).ToList();
 		lines.AddRange(Object.FindObjectsOfType<TextMesh>().Select(t => t.name + ": " + t.text));
 		if (game.activeSelf)
 		{
@@ -127,9 +127,11 @@ public partial class Host
 		lines.Add("music " + music.clip?.name + (music.isPlaying ? " playing" : " stopped"));
 		lines.Add("vr " + (GvrViewer.Instance.VRModeEnabled ? "on" : "off"));
 		if (countdown.GetBool("Restart")) lines.Add("countdown");
-		lines.AddRange(active.Where(o => o.name.EndsWith("(Clone)")).GroupBy(o => o.name).Select(g => g.Key + " x" + g.Count()));
+		lines.AddRange(shownObjects.Where(o => o.name.EndsWith("(Clone)")).GroupBy(o => o.name).Select(g => g.Key + " x" + g.Count()));
 		return lines;
 	}
+
+	static IEnumerable<GameObject> active() => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject);
 
 	static bool shows(GameObject o) => o.GetComponent<UIButton>() != null || o.GetComponent<UISprite>() != null || o.GetComponent<Button>() != null || o.GetComponent<VrButton>() != null;
 

@@ -185,7 +185,7 @@ namespace UnityEngine
 			ignored.Add((layer2, layer1));
 		}
 
-		static List<SphereCollider> colliders() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<SphereCollider>()).Where(c => c.enabled).ToList();
+		static List<SphereCollider> colliders() => Object.FindObjectsOfType<SphereCollider>().Where(c => c.enabled).ToList();
 
 		/// <summary>The nearest collider on the mask that the ray enters within maxDistance.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)

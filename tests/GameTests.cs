@@ -50,12 +50,13 @@ public class GameTests
 		Assert.Contains("music MenuMusic playing", game.Show);
 		Assert.Contains("Opens http://www.developer.example", game.Run("click Dev"));
 
+		string[] shootInALevel = Game.Start(0).Skip(1).Concat(new[] { "wait 2.5" }).Concat(Game.Shoot).ToArray();
 		game.Run("click Fx", "click OptionsBack");
-		string output = game.Run(Game.Start(0).Skip(1).Concat(new[] { "wait 2.5" }).Concat(Game.Shoot).ToArray());
+		string output = game.Run(shootInALevel);
 		Assert.Contains("meter 0.50", game.Show);
 		Assert.DoesNotContain("Plays", output);
 		game.Run("key escape", "wait 0.1", "click LevelSelectBack", "click Options", "click FxOff", "click OptionsBack");
-		Assert.Contains("Plays Shot", game.Run(Game.Start(0).Skip(1).Concat(new[] { "wait 2.5" }).Concat(Game.Shoot).ToArray()));
+		Assert.Contains("Plays Shot", game.Run(shootInALevel));
 	}
 
 	[Fact]
