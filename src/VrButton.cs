@@ -15,8 +15,7 @@ public class VrButton : MonoBehaviour {
     public event VrClickAction OnButtonPressed;
 
     /// <summary>
-    /// Static list of all buttons; entries are added in Start and never removed, so destroyed
-    /// buttons stay in it.
+    /// Static list of all buttons; entries are added in Start and removed in OnDestroy.
     /// </summary>
     static List<VrButton> vrButtons = new List<VrButton>();
 
@@ -24,6 +23,11 @@ public class VrButton : MonoBehaviour {
     {
         vrButtons.Add(this);
         renderer = GetComponent<MeshRenderer>();
+    }
+
+    void OnDestroy()
+    {
+        vrButtons.Remove(this);
     }
 
     // Update is called once per frame

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 public class WinnerScreen : MonoBehaviour {
     public int HideDelay = 3;
@@ -14,8 +15,8 @@ public class WinnerScreen : MonoBehaviour {
     }
 
     void Update() {
-        // Any key or touch hides the screen early.
-        if (Input.anyKeyDown || Input.touchCount > 0) {
+        // Any key or a new touch hides the screen early; a finger already down does not.
+        if (Input.anyKeyDown || Input.touches.Any(t => t.phase == TouchPhase.Began)) {
             Hide();
         }
     }

@@ -22,9 +22,13 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape }
 
+	public enum TouchPhase { Began, Stationary }
+
 	public struct Touch
 	{
 		public Vector2 position;
+		/// <summary>Began unless set: the finger came down this frame.</summary>
+		public TouchPhase phase;
 	}
 
 	/// <summary>The host sets what happens in a frame; the frame's end clears it.</summary>

@@ -46,6 +46,17 @@ class Game : AssemblyLoadContext
 
 	public void Approve() => Call("UnityEngine.Purchasing.UnityPurchasing", "ApproveNextPurchase");
 
+	/// <summary>A finger that was already down stays on the screen through the next frame.</summary>
+	public void Hold()
+	{
+		Type touch = Type("UnityEngine.Touch");
+		object held = Activator.CreateInstance(touch);
+		touch.GetField("phase").SetValue(held, Enum.Parse(Type("UnityEngine.TouchPhase"), "Stationary"));
+		Array touches = Array.CreateInstance(touch, 1);
+		touches.SetValue(held, 0);
+		Type("UnityEngine.Input").GetField("touches").SetValue(null, touches);
+	}
+
 	public void Restore() => ((dynamic)Type("Purchaser").GetField("I").GetValue(null)).RestorePurchases();
 
 	/// <summary>Runs the commands and returns what was printed since the last call.</summary>

@@ -156,9 +156,15 @@ public class GameTests
 		game.Run("wait 2.5");
 		game.Run(Game.Shoot);
 		game.Run(Game.Shoot);
-		game.Run("wait 1");
-		string output = game.Run(Game.Shoot);
-		Assert.Contains("WinnerScreen:", output);
+		game.Run("wait 1", "look Bird(Clone)");
+		// A finger held from before the winner screen shows does not hide it.
+		string output = "";
+		for (int frame = 0; frame < 150; frame++)
+		{
+			game.Hold();
+			output += game.Run("wait 0.01");
+		}
+		Assert.Contains("WinnerScreen:", game.Show);
 		Assert.Contains("Winner: You won!", output);
 		Assert.Equal(502, game.Pref("TotalDucksKilled"));
 		Assert.Equal(1, game.Pref("Upgrade1"));
