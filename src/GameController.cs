@@ -33,16 +33,16 @@ public class GameController : MonoBehaviour {
             ZPlayerPrefs.DeleteAll();
             ZPlayerPrefs.SetInt("SecureVersion", 1);
         }
-        FixFreeUpdrade();
+        FixFreeUpgrade();
     }
 
     /// <summary>
     /// Grants the free upgrade again if it was earned and flagged but Upgrade1 is still locked.
     /// </summary>
-    void FixFreeUpdrade() {
-        int i = ZPlayerPrefs.GetInt("TotalDucksKilled", 0);
+    void FixFreeUpgrade() {
+        int totalKills = ZPlayerPrefs.GetInt("TotalDucksKilled", 0);
         if (ZPlayerPrefs.GetInt("FreeUpgrade", 0) == 1 
-            && i >= AmountForFreeUpgrade 
+            && totalKills >= AmountForFreeUpgrade 
             && ZPlayerPrefs.GetInt("Upgrade1", 0) == 0) {
             UnlockNextUpgrade();
         }
@@ -53,12 +53,12 @@ public class GameController : MonoBehaviour {
     /// with it are hidden.
     /// </summary>
     public void StartGame(bool resetVr = true) {
-        GameObject lastLevel = Levels[currentLevel].LevelContainer;
-        lastLevel.SetActive(true);
+        GameObject levelContainer = Levels[currentLevel].LevelContainer;
+        levelContainer.SetActive(true);
         Levels[currentLevel].reset();
         for (int i = 0; i < Levels.Length; i++) {
             Levels[i].gameObject.SetActive(i == currentLevel);
-            if (Levels[i].LevelContainer != lastLevel) {
+            if (Levels[i].LevelContainer != levelContainer) {
                 Levels[i].LevelContainer.SetActive(false);
             }
         }
@@ -151,7 +151,7 @@ public class GameController : MonoBehaviour {
         int oldKills = ZPlayerPrefs.GetInt("TotalDucksKilled", 0);
         int totalKills = oldKills + newKills;
         ZPlayerPrefs.SetInt("TotalDucksKilled", totalKills);
-        // Granted at most once. The flag is set after the unlock, so FixFreeUpdrade can repair a
+        // Granted at most once. The flag is set after the unlock, so FixFreeUpgrade can repair a
         // missing upgrade.
         if (ZPlayerPrefs.GetInt("FreeUpgrade", 0) == 0 && totalKills >= AmountForFreeUpgrade) {
             UnlockNextUpgrade();
