@@ -65,7 +65,7 @@ public class BirdSpawner : MonoBehaviour
 
 		foreach (int spawn in availableSpawns)
 		{
-			BirdBehavior bird = (Instantiate((UnityEngine.Object)Level.I.BirdPrefab, spawns[spawn].position, spawns[spawn].rotation) as GameObject).GetComponent<BirdBehavior>();
+			BirdBehavior bird = Instantiate(Level.I.BirdPrefab, spawns[spawn].position, spawns[spawn].rotation).GetComponent<BirdBehavior>();
 			birds.Add(bird);
 			bird.transform.parent = flock.transform;
 		}

@@ -74,7 +74,7 @@ public class Level : MonoBehaviour {
         birdsKilled++;
         // The meter fills in proportion to the goal, capped at full. For example, 7 kills of 20
         // gives 0.35.
-        ProgressMeter.localScale = new Vector3(Mathf.Clamp01((float)birdsKilled / (float)Goal), 1, 1);
+        ProgressMeter.localScale = new Vector3(Mathf.Clamp01((float)birdsKilled / Goal), 1, 1);
         Instantiate(BirdExplosionPrefab).transform.position = position;
     }
 

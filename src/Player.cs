@@ -41,7 +41,7 @@ public class Player : MonoBehaviour {
 		else
 		{
 			// Sight unless anything on the pass-through mask lies between.
-			return !Physics.Linecast(transform.position, bird.transform.position, (int)RaycastLayerMaskPassThrough);
+			return !Physics.Linecast(transform.position, bird.transform.position, RaycastLayerMaskPassThrough);
 		}
 	}
 }
