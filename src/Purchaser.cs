@@ -107,16 +107,16 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			if (i == 2)
 			{
 				// Level 2 uses its own store identifiers
-				foreach (var ud in level2IDs)
+				foreach (var storeId in level2IDs)
 				{
-					ids.Add(ud.Value, ud.Key);
+					ids.Add(storeId.Value, storeId.Key);
 				}
 			}
 			else
 			{
-				foreach (var ud in levelIDs)
+				foreach (var storeId in levelIDs)
 				{
-					ids.Add(ud.Value + i, ud.Key);
+					ids.Add(storeId.Value + i, storeId.Key);
 				}
 			}
 			builder.AddProduct(kProductIDLevel + i, ProductType.NonConsumable, ids);
@@ -125,9 +125,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
 		for (var i = 1; i < 3; i++)
 		{
 			var ids = new IDs();
-			foreach (var ud in upgradeIDs)
+			foreach (var storeId in upgradeIDs)
 			{
-				ids.Add(ud.Value + i, ud.Key);
+				ids.Add(storeId.Value + i, storeId.Key);
 			}
 			builder.AddProduct(kProductIDUpgrade + i, ProductType.NonConsumable, ids);
 		}
@@ -172,16 +172,16 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
 
 	/// <summary>
-	/// The general ID is productId concatenated with typeId, e.g. ("level_", 4) gives "level_4".
+	/// The general ID is type concatenated with num, e.g. ("level_", 4) gives "level_4".
 	/// </summary>
-	void BuyProductID(string productId, int typeId)
+	void BuyProductID(string type, int num)
 	{
 		// If Purchasing has been initialized ...
 		if (IsInitialized())
 		{
 			// ... look up the Product reference with the general product identifier and the Purchasing 
 			// system's products collection.
-			Product product = m_StoreController.products.WithID(productId + typeId);
+			Product product = m_StoreController.products.WithID(type + num);
 
 			// If the look up found a product for this device's store and that product is ready to be sold ... 
 			if (product != null && product.availableToPurchase)
@@ -307,10 +307,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
 		try {
 			// Local validation is available for GooglePlay and Apple store receipts
-			var result2 = validator.Validate(receipt);
+			var receipts = validator.Validate(receipt);
 
 			Debug.Log("Receipt is valid. Contents:");
-			foreach (IPurchaseReceipt productReceipt in result2)
+			foreach (IPurchaseReceipt productReceipt in receipts)
 			{
 				Debug.Log(productReceipt.productID);
 				Debug.Log(productReceipt.purchaseDate);
@@ -350,9 +350,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			var type = pId.Remove(pId.Length - 1);
 			
 			// This fallback is overwritten whenever the final character parses. If it does not
-			// parse, TryParse sets levelNum to 0.
-			var levelNum = type == kProductIDLevel ? (LevelTile.PendingLevel != null ? LevelTile.PendingLevel.LevelNum : 1) : (UpgradeTile.PendingUpgrade != null ? UpgradeTile.PendingUpgrade.UpgradeNum : 1);
-			int.TryParse(pId.Substring(pId.Length - 1), out levelNum);
+			// parse, TryParse sets num to 0.
+			var num = type == kProductIDLevel ? (LevelTile.PendingLevel != null ? LevelTile.PendingLevel.LevelNum : 1) : (UpgradeTile.PendingUpgrade != null ? UpgradeTile.PendingUpgrade.UpgradeNum : 1);
+			int.TryParse(pId.Substring(pId.Length - 1), out num);
 
 			// Test to see if the purchased product is an offer we recognize
 			if (string.Equals(type, kProductIDLevel, StringComparison.Ordinal))
@@ -362,7 +362,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 				// unlocks the pending tile and moves straight on to the next level.
 				if (!skip || LevelTile.PendingLevel == null)
 				{
-					GameController.I.UnlockLevel(levelNum);
+					GameController.I.UnlockLevel(num);
 				}
 				else
 				{
@@ -374,7 +374,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			else if (string.Equals(type, kProductIDUpgrade, StringComparison.Ordinal))
 			{
 				Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", product.definition.id));
-				GameController.I.UnlockUpgrade(levelNum);
+				GameController.I.UnlockUpgrade(num);
 			}
 			// Or ... an unknown product has been purchased by this user.
 			else
