@@ -41,13 +41,13 @@ public class UIController : MonoBehaviour {
 
     public void OnShareClick()
     {
-        ShareSheet _shareSheet = new ShareSheet();
-        _shareSheet.URL = GAME_URL;
-        _shareSheet.Text = "Play Cyclops Duck Hunt in VR!";
+        ShareSheet shareSheet = new ShareSheet();
+        shareSheet.URL = GAME_URL;
+        shareSheet.Text = "Play Cyclops Duck Hunt in VR!";
         // The share popover anchors at the last touch position, which is needed where the sheet
         // appears as a popover.
         NPBinding.UI.SetPopoverPointAtLastTouchPosition();
-        NPBinding.Sharing.ShowView(_shareSheet, null);
+        NPBinding.Sharing.ShowView(shareSheet, null);
     }
 
     public void OnLevelSelectBackClick() {
